@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base type for lights.
+/// </summary>
+public class RetroLight : MonoBehaviour
+{
+}
