@@ -34,7 +34,7 @@ public class Container : Solid
         // Pausing first keeps other input from acting during the one-second use animation.
         GameManager.SetGameState(GameManager.gameState.pause);
         SoundManager.PlaySound(SoundManager.SoundType.action);
-        p.PlayAnimation(animState.use);
+        p.PlayAnimation(Entity.animState.use);
         yield return new WaitForSeconds(1);
         p.StopOverride();
         if(EnableOnOpen != null)

@@ -33,7 +33,7 @@ public class Door : Solid
     IEnumerator longUse(Player p)
     {
         GameManager.SetGameState(GameManager.gameState.pause);
-        p.PlayAnimation(animState.use);
+        p.PlayAnimation(Entity.animState.use);
         yield return new WaitForSeconds(1);
         p.StopOverride();
         // With no open sprite the door is destroyed; otherwise it stays visible but its collider

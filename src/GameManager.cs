@@ -32,6 +32,8 @@ public class GameManager : MonoBehaviour
 
 	public GameObject[] UIAssets;
 
+	public SoundManager.MusicTrack Music;
+
 	/// <summary>
 	/// The enum value indexes UIAssets, so the array order must match assetType.
 	/// </summary>
@@ -46,6 +48,11 @@ public class GameManager : MonoBehaviour
 	{
 		Instance = this;
 		Cursor.visible = false;
+	}
+
+	private void Start()
+	{
+		SoundManager.PlayMusic(Music);
 	}
 
 	/// <summary>

@@ -37,5 +37,6 @@ public class InputManager : MonoBehaviour
 
 	private void show_disconnection_screen()
 	{
+		UIController.Pause();
 	}
 }

@@ -48,8 +48,8 @@ public class MapPlayer : Entity
         // moves.
         if (!moving)
             aState = animState.idle;
-        // Input is read only in the Normal state, so an open menu blocks walking and entering.
-        if (GameManager.GetGameState() == GameManager.gameState.Normal)
+        // Input is read only in the play state, so an open menu blocks walking and entering.
+        if (GameManager.GetGameState() == GameManager.gameState.play)
         {
             PlayControls();
         }

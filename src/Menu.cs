@@ -6,7 +6,7 @@ public class Menu : MonoBehaviour
 {
     public List<MenuOption> Options;
     /// <summary>
-    /// Leaving the Normal state stops MapPlayer's controls while a menu is up.
+    /// Leaving the play state stops MapPlayer's controls while a menu is up.
     /// </summary>
     private void OnEnable()
     {

@@ -126,10 +126,11 @@ public class PauseMenu : Menu
             string check = Options[selected].text.text.ToUpper();
 
             // Toggling effects flips the saved flag and the screen effect together, then relabels
-            // the entry with the opposite key; the save is not written here.
+            // the entry with the opposite key and writes the save.
             if (check == GameLocalization.GetTerm("OPTIONS_EFFECTS_ON"))
             {
                 Save.Instance.Data.m_Effects = false;
+                Save.Instance.SaveGame();
 
                 GameManager.Instance.tvEffect.enabled = false;
 
@@ -142,6 +143,7 @@ public class PauseMenu : Menu
             else if(check == GameLocalization.GetTerm("OPTIONS_EFFECTS_OFF"))
             {
                 Save.Instance.Data.m_Effects = true;
+                Save.Instance.SaveGame();
 
                 GameManager.Instance.tvEffect.enabled = true;
 
