@@ -100,7 +100,7 @@ public static class Program
         foreach (CommonColors.colorName name in Enum.GetValues(typeof(CommonColors.colorName)))
             if (CommonColors.GetColor(name) == c)
                 return name.ToString();
-        return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", (int)(c.r * 255), (int)(c.g * 255), (int)(c.b * 255), (int)(c.a * 255));
+        return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", (int)(c.r * 255), (int)(c.g * 255), (int)(c.b * 255), (int)(Mathf.Clamp01(c.a) * 255));
     }
 
     /// <summary>
@@ -119,12 +119,16 @@ public static class Program
         MapPlayer mapPlayer = Object.FindObjectOfType<MapPlayer>();
         if (mapPlayer != null)
             s.Append(" | player at " + mapPlayer.CurrentNode.Name);
+        foreach (Patrol guard in Object.FindObjectsOfType<Patrol>())
+            s.AppendFormat(" | guard ({0},{1}) facing {2}", (int)(guard.position.x / 16), (int)(guard.position.y / 16), guard.rend.flipX ? "left" : guard.dState.ToString());
         s.AppendLine();
         List<string> info = new List<string>();
         if (player != null && player.staminaDisplay != null)
             info.Add(string.Format("stamina {0:0.00}", player.staminaDisplay.GetComponent<UnityEngine.UI.Image>().fillAmount));
         if (GameManager.Instance != null && GameManager.GetStageInfo() != null)
             info.Add(string.Format("darkness {0:0.0} | keys [{1}]", GameManager.GetStageInfo().Lighting.GetShadowAlpha(), string.Join(", ", KeyManager.Instance.Keys)));
+        if (GameManager.Instance != null && !GameManager.Instance.tvEffect.enabled)
+            info.Add("effects off");
         if (UIController.Instance != null && UIController.Instance.fader.image.color.a >= 1)
             info.Add("screen faded out");
         if (UIController.Instance != null && UIController.Instance.minimap != null && UIController.Instance.minimap.gameObject.activeInHierarchy)

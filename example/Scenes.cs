@@ -26,7 +26,7 @@ public static class Scenes
     {
         "################",
         "#.S..g.#.....uw#",
-        "#..o...#..G....#",
+        "#..o...#....G..#",
         "#......D.......#",
         "#C.L...#.......#",
         "#.....g#.......#",
@@ -186,7 +186,10 @@ public static class Scenes
         manager.UIAssets = new[] { Prefab("alert"), Prefab("curious") };
         SoundManager sound = Add<SoundManager>("SoundManager");
         sound.Sounds = Enum.GetNames(typeof(SoundManager.SoundType)).Select(n => new AudioClip(n, 0.3f)).ToList();
-        sound.Music = Enum.GetNames(typeof(SoundManager.MusicTrack)).Select(n => new MusicFile { intro = new AudioClip(n + "_intro", 2), loop = new AudioClip(n + "_loop", 8) }).ToList();
+        // The jingles after a win or a catch have no intro and play once.
+        sound.Music = Enum.GetValues(typeof(SoundManager.MusicTrack)).Cast<SoundManager.MusicTrack>().Select(t => t < SoundManager.MusicTrack.win
+            ? new MusicFile { intro = new AudioClip(t + "_intro", 2), loop = new AudioClip(t + "_loop", 8) }
+            : new MusicFile { loop = new AudioClip(t.ToString(), 3), repeat = false }).ToList();
         Add<SceneController>("SceneController");
         Add<InputManager>("InputManager");
         GameObject camera = Make("Camera", null, typeof(Camera), typeof(FixedCameraAspectRatio), typeof(CameraController));
@@ -364,7 +367,7 @@ public static class Scenes
         guard.Actions = new List<Action>
         {
             new Action { MoveTo = At('G'), Facing = Action.facingDirection.down, Pause = 3 },
-            new Action { MoveTo = At('G') + new Vector2(0, -64), Facing = Action.facingDirection.up, Pause = 1 }
+            new Action { MoveTo = At('G') + new Vector2(0, -32), Facing = Action.facingDirection.up, Pause = 1 }
         };
         LineOfSight sight = Make("LineOfSight", guard.transform, typeof(MeshFilter), typeof(MeshRenderer)).AddComponent<LineOfSight>();
         sight.owner = guard;
