@@ -57,6 +57,7 @@ namespace Steamworks
 			foreach (string name in s_Set)
 				if (!Stored.Contains(name))
 					Stored.Add(name);
+			s_Set.Clear();
 			return true;
 		}
 	}

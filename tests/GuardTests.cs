@@ -1,0 +1,111 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GuardTests : GameTest
+{
+    static void RunUntil(GameManager.gameState state)
+    {
+        for (int frame = 0; frame < 600 && GameManager.GetGameState() != state; frame++)
+            Program.Run(Program.FrameTime);
+    }
+
+    [Fact]
+    public void AGuardThatSeesThePlayerEndsTheHouseInGameOver()
+    {
+        Program.Start(2);
+        Program.Type(ThroughTheDoor + " ssss d");
+        RunUntil(GameManager.gameState.lose);
+        Assert.Contains("[White] You were caught!", Program.Screen());
+        Assert.Equal(0f, GameManager.GetStageInfo().Lighting.GetShadowAlpha());
+
+        Program.Run(1.3f);
+        string screen = Program.Screen();
+        Assert.Contains("state menu", screen);
+        Assert.Contains("[Yellow] RESTART", screen);
+        Assert.Contains("darkness 1.0", screen);
+        Assert.Contains("music lose", screen);
+        Assert.Empty(Object.FindObjectsOfType<GiftTarget>());
+        Assert.Empty(Object.FindObjectsOfType<RetroLight>());
+        Assert.Equal(1, ReadSave().m_Caught);
+    }
+
+    [Fact]
+    public void ANoiseDrawsTheGuardWhichGoesBackToItsRoute()
+    {
+        Program.Start(2);
+        Program.Type(ThroughTheDoor + " ssss daww");
+        Patrol guard = Find<Patrol>();
+        Assert.Equal((10, 2), Tile(guard));
+        Assert.True(guard.rend.flipX);
+
+        Program.Type("......");
+        Assert.Equal(12, Tile(guard).Item1);
+        Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
+    }
+
+    [Fact]
+    public void ABonkedGuardLiesFlatUntilItRecovers()
+    {
+        File.WriteAllText("steam_appid.txt", "");
+        Program.Start(2);
+        Program.Type(ThroughTheDoor + " ssss dawwddss e");
+        Patrol guard = Find<Patrol>();
+        Assert.Equal("flattened_right", guard.anim.CurrentAnimation.name);
+        Assert.Null(Find<LineOfSight>());
+        Assert.Equal(1, ReadSave().m_Violence);
+        Assert.Equal(new[] { "2" }, Steamworks.SteamUserStats.Stored);
+
+        Program.Type("....");
+        Assert.NotNull(Find<LineOfSight>());
+        Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
+    }
+
+    [Fact]
+    public void ASleeperWakesOnlyWhenThePlayerStaysNear()
+    {
+        Program.Start(2);
+        Program.Type("dwwwww ws.. ws.. ws..");
+        Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
+
+        Program.Type("w");
+        Assert.Equal(GameManager.gameState.lose, GameManager.GetGameState());
+    }
+
+    [Fact]
+    public void InTheDarkOnlyALightWakesTheSleeper()
+    {
+        Program.Start((int)SceneController.scenes.darkhouse);
+        Program.Type("dwwwwww..");
+        Assert.Equal((2, 7), Tile(Find<Player>()));
+        Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
+
+        Program.Type("ssd e");
+        Assert.Equal(GameManager.gameState.lose, GameManager.GetGameState());
+    }
+
+    [Fact]
+    public void PathsGoAroundSolidsAndNotOffTheGrid()
+    {
+        Program.Start(2);
+        Vector2[] path = PathGrid.Instance.GetPath(new Vector2(24, 24), new Vector2(24, 56)).Select(n => n.position).ToArray();
+        Assert.Equal(new[] { new Vector2(24, 24), new Vector2(40, 24), new Vector2(40, 40), new Vector2(40, 56), new Vector2(24, 56) }, path);
+        Assert.Null(PathGrid.Instance.GetPath(new Vector2(24, 24), new Vector2(-100, -100)));
+    }
+
+    [Fact]
+    public void SightStopsAtAWall()
+    {
+        Program.Start(2);
+        Patrol guard = Find<Patrol>();
+        guard.StopPatrol();
+        Mesh sight = Find<LineOfSight>().GetComponent<MeshFilter>().mesh;
+        Program.Run(0.1f);
+        Assert.Equal(48, sight.vertices.Max(v => v.magnitude), 3);
+
+        guard.Look(new Vector2(0, 1));
+        Program.Run(0.1f);
+        Assert.InRange(sight.vertices.Max(v => v.magnitude), 24, 26);
+    }
+}
