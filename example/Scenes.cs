@@ -67,7 +67,6 @@ public static class Scenes
                 Outro();
                 break;
             case SceneController.scenes.INTRO:
-            case SceneController.scenes.ISAACROOM:
                 break;
             default:
                 House(scene == SceneController.scenes.darkhouse);

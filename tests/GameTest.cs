@@ -35,9 +35,13 @@ public abstract class GameTest : IDisposable
         Engine.Exceptions.Clear();
     }
 
+    /// <summary>
+    /// No script may have thrown, as Unity would have logged.
+    /// </summary>
     public void Dispose()
     {
         Directory.SetCurrentDirectory(previous);
+        Assert.Empty(Engine.Exceptions);
     }
 
     protected static void WriteSave(Save.SaveData data)

@@ -30,7 +30,6 @@ public class HouseTests : GameTest
         Program.Type("e dd");
         Assert.Equal((8, 6), Tile(player));
         Assert.Empty(KeyManager.Instance.Keys);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
