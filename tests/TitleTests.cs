@@ -9,6 +9,7 @@ public class TitleTests : GameTest
         Program.Start(0);
         Assert.Contains("[Yellow] NEW GAME", Program.Screen());
         Assert.Contains("[Grey] CONTINUE", Program.Screen());
+        Assert.Equal(UnityEngine.Application.platform == UnityEngine.RuntimePlatform.LinuxPlayer, !Program.Screen().Contains("QUIT GAME"));
 
         Program.Type("s");
         Assert.Contains("[Yellow] ENGLISH", Program.Screen());
