@@ -30,7 +30,7 @@ public abstract class GameTest : IDisposable
         for (int button = 0; button < 8; button++)
             input.Release(button);
         input.controllers.hasKeyboard = true;
-        typeof(AchievementManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        ForgetAchievementBackend();
         SteamUserStats.Stored.Clear();
         Engine.Exceptions.Clear();
     }
@@ -42,6 +42,14 @@ public abstract class GameTest : IDisposable
     {
         Directory.SetCurrentDirectory(previous);
         Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>
+    /// The next use of AchievementManager.Instance makes the backend anew.
+    /// </summary>
+    protected static void ForgetAchievementBackend()
+    {
+        typeof(AchievementManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     protected static void WriteSave(Save.SaveData data)

@@ -15,7 +15,7 @@ public class SoundAndOutroTests : GameTest
         Assert.Empty(SteamUserStats.Stored);
 
         File.WriteAllText("steam_appid.txt", "");
-        typeof(AchievementManager).GetField("s_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        ForgetAchievementBackend();
         Program.Start(0);
         Assert.IsType<AchievementManager_Steam>(AchievementManager.Instance);
         AchievementManager.Instance.UnlockAchievement(AchievementManager.eAchievement.Blocked);
