@@ -115,7 +115,7 @@ public static class Program
             s.Append(" | state " + GameManager.GetGameState());
         Player player = Object.FindObjectOfType<Player>();
         if (player != null)
-            s.AppendFormat(" | player tile ({0},{1}) facing {2}{3}", (int)(player.position.x / 16), (int)(player.position.y / 16), player.rend.flipX ? "left" : player.dState.ToString(), player.grabbing != null ? " grabbing" : "");
+            s.AppendFormat(" | player tile ({0},{1}) facing {2}{3}{4}", (int)(player.position.x / 16), (int)(player.position.y / 16), player.rend.flipX ? "left" : player.dState.ToString(), player.grabbing != null ? " grabbing" : "", player.concealed ? " hidden" : "");
         MapPlayer mapPlayer = Object.FindObjectOfType<MapPlayer>();
         if (mapPlayer != null)
             s.Append(" | player at " + mapPlayer.CurrentNode.Name);

@@ -289,6 +289,13 @@ public static class Scenes
         player.lightMesh = Make("PlayerLight", player.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         player.deathLightSprite = new Texture { name = "death_light" };
         player.discardedGift = Prefab("discarded_gift").GetComponent<SpriteRenderer>();
+        // Hiding plays once and goes on to standing hidden, as the game's art does.
+        List<RetroAnimation> clips = player.anim.Animations.Animations;
+        foreach (RetroAnimation clip in clips.Where(c => c.name.StartsWith("concealing_")))
+        {
+            clip.Loop = false;
+            clip.Transition = clips.Find(c => c.name == clip.name.Replace("concealing", "concealed_idle"));
+        }
         return player;
     }
 

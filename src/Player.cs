@@ -188,6 +188,21 @@ public class Player : Entity
             grabbing.Release(this);
         }
 
+        //hide, or come out of hiding
+        if (rPlayer.GetButtonDown((int)buttons.Cancel) && !moving && grabbing == null)
+        {
+            if (concealed)
+            {
+                Reveal();
+            }
+            else
+            {
+                concealed = true;
+                GameManager.SetGameState(GameManager.gameState.pause);
+                PlayAnimation(animState.concealing);
+            }
+        }
+
         //1.2 if you press Pause
         if (rPlayer.GetButtonDown((int)buttons.Pause))
         {

@@ -63,6 +63,51 @@ public class GuardTests : GameTest
     }
 
     [Fact]
+    public void AHiddenPlayerIsSeenOnlyWhileWalking()
+    {
+        Program.Start(2);
+        Player player = Find<Player>();
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        Program.Type("dddwwwwwwwd");
+        input.Press((int)Player.buttons.Cancel);
+        Program.Run(Program.FrameTime);
+        input.Release((int)Player.buttons.Cancel);
+        Assert.Equal(GameManager.gameState.pause, GameManager.GetGameState());
+        Program.Run(0.5f);
+        Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
+        Assert.Equal("concealed_idle_right", player.anim.CurrentAnimation.name);
+
+        Program.Type("q");
+        Assert.False(player.concealed);
+        Assert.Single(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name.StartsWith("discarded_gift"));
+        Program.Type("..");
+        Assert.DoesNotContain(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name.StartsWith("discarded_gift"));
+
+        Program.Type("q e.");
+        Assert.False(player.concealed);
+        Assert.Contains("A gift for a good child.", Program.Screen());
+
+        Program.Type("e ssssaaaw e.e dddwwdde.e dd ssdd");
+        Patrol guard = Find<Patrol>();
+        WaitFor(guard, 5, Entity.directionState.up);
+        Program.Type("dq......");
+        Assert.Equal((11, 4), Tile(player));
+        Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
+        WaitFor(guard, 7, Entity.directionState.down);
+        Program.Type("a");
+        Assert.Equal(1, ReadSave().m_Caught);
+    }
+
+    /// <summary>
+    /// Runs until the guard stands on the tile (12, y) of its route, facing as given.
+    /// </summary>
+    static void WaitFor(Patrol guard, int y, Entity.directionState facing)
+    {
+        for (int frame = 0; frame < 600 && (guard.dState != facing || (Vector2)guard.position != new Vector2(12 * 16 + 8, y * 16 + 8)); frame++)
+            Program.Run(Program.FrameTime);
+    }
+
+    [Fact]
     public void ASleeperWakesOnlyWhenThePlayerStaysNear()
     {
         Program.Start(2);
