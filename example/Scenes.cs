@@ -67,6 +67,7 @@ public static class Scenes
                 Outro();
                 break;
             case SceneController.scenes.INTRO:
+                Intro();
                 break;
             default:
                 House(scene == SceneController.scenes.darkhouse);
@@ -219,6 +220,15 @@ public static class Scenes
         menu.gameObject.AddComponent<menuCheckPlatform>().menu = menu;
     }
 
+    /// <summary>
+    /// The intro has only the way on to the map, as the win screen has.
+    /// </summary>
+    static void Intro()
+    {
+        Common(SoundManager.MusicTrack.theme);
+        Menu("IntroMenu", PauseMenu.eMenuType.Pause, false, "PAUSE_MAP").gameObject.SetActive(true);
+    }
+
     static T Node<T>(string name, float x, float y) where T : MapNode
     {
         GameObject go = Make(name, null, typeof(SpriteRenderer));
@@ -268,11 +278,13 @@ public static class Scenes
         MapNode warp = Node<MapNode>("Warp", 64, -64);
         MapNode shore = Node<MapNode>("Far Shore", 200, -64);
         MapHouse dark = House("Dark House", SceneController.scenes.darkhouse, MapHouse.Zone.sandzone, 200, 0);
+        MapHouse outro = House("Outro", SceneController.scenes.OUTRO, MapHouse.Zone.sandzone, 264, 0);
         warp.gameObject.AddComponent<TeleportNode>().Destination = shore;
         Path(santa, 1, crossroads, 3);
         Path(crossroads, 1, strange, 2, new Vector2(112, 0));
         Path(crossroads, 2, warp, 0);
         Path(shore, 0, dark, 2);
+        Path(dark, 1, outro, 3);
         Add<PathRender>("PathRender").plusSymbol = new Sprite("plus");
 
         MapPlayer player = Make("MapPlayer", null, typeof(SpriteRenderer)).AddComponent<MapPlayer>();

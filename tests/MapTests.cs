@@ -69,5 +69,13 @@ public class MapTests : GameTest
         Program.Start(1);
         Program.Type("s.. a.");
         Assert.Equal("Santa's House", Place());
+
+        // Past the completed dark house, Confirm plays the outro.
+        data = Completed(SceneController.scenes.darkhouse);
+        data.m_Location = (int)SceneController.scenes.darkhouse;
+        WriteSave(data);
+        Program.Start(1);
+        Program.Type("d.e");
+        Assert.Equal((int)SceneController.scenes.OUTRO, Engine.ActiveScene);
     }
 }

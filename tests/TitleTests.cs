@@ -34,7 +34,7 @@ public class TitleTests : GameTest
     }
 
     [Fact]
-    public void NewGameClearsTheSaveAndLoadsTheIntro()
+    public void NewGameClearsTheSaveAndGoesThroughTheIntroToTheMap()
     {
         Save.SaveData data = Completed(SceneController.scenes.santashouse);
         data.m_Violence = 3;
@@ -45,5 +45,7 @@ public class TitleTests : GameTest
         Assert.Empty(ReadSave().m_StageInfo);
         Assert.Equal(0, ReadSave().m_Violence);
         Assert.StartsWith("== scene 13 INTRO", Program.Screen());
+        Program.Type("e");
+        Assert.Contains("player at Santa's House", Program.Screen());
     }
 }
