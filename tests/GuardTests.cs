@@ -5,9 +5,9 @@ using Xunit;
 
 public class GuardTests : GameTest
 {
-    static void RunUntil(GameManager.gameState state)
+    static void RunUntil(System.Func<bool> done)
     {
-        for (int frame = 0; frame < 600 && GameManager.GetGameState() != state; frame++)
+        for (int frame = 0; frame < 600 && !done(); frame++)
             Program.Run(Program.FrameTime);
     }
 
@@ -16,7 +16,7 @@ public class GuardTests : GameTest
     {
         Program.Start(2);
         Program.Type(ThroughTheDoor + " ssss d");
-        RunUntil(GameManager.gameState.lose);
+        RunUntil(() => GameManager.GetGameState() == GameManager.gameState.lose);
         Assert.Contains("[White] You were caught!", Program.Screen());
         Assert.Equal(0f, GameManager.GetStageInfo().Lighting.GetShadowAlpha());
 
@@ -103,8 +103,7 @@ public class GuardTests : GameTest
     /// </summary>
     static void WaitFor(Patrol guard, int y, Entity.directionState facing)
     {
-        for (int frame = 0; frame < 600 && (guard.dState != facing || (Vector2)guard.position != new Vector2(12 * 16 + 8, y * 16 + 8)); frame++)
-            Program.Run(Program.FrameTime);
+        RunUntil(() => guard.dState == facing && (Vector2)guard.position == new Vector2(12 * 16 + 8, y * 16 + 8));
     }
 
     [Fact]
