@@ -27,8 +27,8 @@ public class PathGrid : MonoBehaviour
         tileGrid = GetComponent<Grid>();
         Transform f = tileGrid.transform.Find("COLLISION");
         Tilemap tilemap = f.gameObject.GetComponent<Tilemap>();
-        // The array is allocated once; a later call with a bigger tilemap would overrun it.
-        if (CollisionMap == null)
+        // The array is allocated anew only when the tilemap's size has changed.
+        if (CollisionMap == null || CollisionMap.GetLength(0) != tilemap.size.x || CollisionMap.GetLength(1) != tilemap.size.y)
         {
             CollisionMap = new TileNode[tilemap.size.x, tilemap.size.y];
         }

@@ -54,7 +54,7 @@ public class PathRender : MonoBehaviour
                             {
                                 add.Add(p.node1);
                             }
-                            if (p.node2.GetComponent<MapHouse>() == null)
+                            if (!Nodes.Contains(p.node2) && p.node2.GetComponent<MapHouse>() == null)
                             {
                                 add.Add(p.node2);
                             }

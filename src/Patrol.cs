@@ -201,8 +201,9 @@ public class Patrol : Entity
         setAnimation();
         EnableLOS();
 
-        // The patrol is restarted here because a bonk stops it through StopPatrol.
-        if (patrolRoutine == null)
+        // The patrol is restarted here because a bonk stops it through StopPatrol; a guard with
+        // no Actions has none to restart.
+        if (patrolRoutine == null && Actions.Count > 0)
             patrolRoutine = StartCoroutine(PatrolAI());
 
         Resume();

@@ -295,7 +295,12 @@ public class Player : Entity
     {
         //if guard is already stunned or flattened
         if (p.anim.CurrentAnimation.name.Contains(animState.stunned.ToString()) || p.anim.CurrentAnimation.name.Contains(animState.flattened.ToString()))
+        {
+            // Cleared a frame later, once Bonk has stored this routine, so a later bonk can start.
+            yield return null;
+            BonkRoutine = null;
             yield break;
+        }
         
         Save.Instance.Data.AddViolence();
         Stop();

@@ -42,7 +42,7 @@ public class Sleeper : Solid
             {
                 // Decay is one unit per second, and only during play, so the meter holds while
                 // paused.
-                disturbed = Mathf.Clamp01(disturbed - Time.deltaTime);
+                disturbed = Mathf.Clamp(disturbed - Time.deltaTime, 0, disturbThreshold);
 
                 if (meter != null)
                     meter.setMeter(disturbed / disturbThreshold);

@@ -61,6 +61,7 @@ public class SoundManager : MonoBehaviour
     public AudioMixerGroup MusicMixer;
 
     Coroutine loopRoutine;
+    Coroutine fadeRoutine;
     bool paused;
 
     /// <summary>
@@ -69,7 +70,7 @@ public class SoundManager : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        if (Instance != null)
+        if (Instance != null && Instance != this)
         {
             Instance.StopAllCoroutines();
             Instance.enabled = false;
@@ -121,6 +122,10 @@ public class SoundManager : MonoBehaviour
     public static void PlayMusic(MusicTrack track)
     {
         Instance.CurrentMusic = Instance.Music[(int)track];
+        if (Instance.fadeRoutine != null)
+        {
+            Instance.StopCoroutine(Instance.fadeRoutine);
+        }
         if (Instance.music == null)
         {
             if (Instance.loopRoutine != null)
@@ -158,6 +163,7 @@ public class SoundManager : MonoBehaviour
                 Instance.StopCoroutine(Instance.loopRoutine);
             }
             Instance.music.Stop();
+            Instance.music.volume = 1;
             if (Instance.Music[(int)track].intro != null)
             {
                 Instance.music.clip = Instance.Music[(int)track].intro;
@@ -234,12 +240,12 @@ public class SoundManager : MonoBehaviour
 
     public static void fadeMusicOut()
     {
-        Instance.StartCoroutine(Instance.iFadeMusicOut());
+        Instance.fadeRoutine = Instance.StartCoroutine(Instance.iFadeMusicOut());
     }
 
     /// <summary>
-    /// Lowers volume by one unit per second, so from 1 it reaches silence in about a second; volume
-    /// is not restored afterwards.
+    /// Lowers volume by one unit per second, so from 1 it reaches silence in about a second; the
+    /// next PlayMusic stops it and restores the volume.
     /// </summary>
     IEnumerator iFadeMusicOut()
     {

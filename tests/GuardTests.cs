@@ -43,6 +43,15 @@ public class GuardTests : GameTest
         Program.Type("......");
         Assert.Equal(12, Tile(guard).Item1);
         Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
+
+        // A guard with no route comes to the noise too, and then stands there.
+        Program.Start(2);
+        guard = Find<Patrol>();
+        guard.StopPatrol();
+        guard.Actions.Clear();
+        Program.Type(ThroughTheDoor + " ssss daww......");
+        Assert.Equal((10, 2), Tile(guard));
+        Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
     }
 
     [Fact]
@@ -57,9 +66,13 @@ public class GuardTests : GameTest
         Assert.Equal(1, ReadSave().m_Violence);
         Assert.Equal(new[] { "2" }, Steamworks.SteamUserStats.Stored);
 
-        Program.Type("....");
+        Program.Type("e....");
+        Assert.Equal(1, ReadSave().m_Violence);
         Assert.NotNull(Find<LineOfSight>());
         Assert.Equal(GameManager.gameState.play, GameManager.GetGameState());
+
+        Program.Type("e");
+        Assert.Equal(2, ReadSave().m_Violence);
     }
 
     [Fact]

@@ -38,6 +38,12 @@ public class SoundAndOutroTests : GameTest
         Program.Run(0.5f);
         Assert.False(SoundManager.isPlayingSound());
         Assert.Equal("delivery_intro", SoundManager.Instance.music.clip.name);
+
+        SoundManager.fadeMusicOut();
+        Program.Run(0.5f);
+        SoundManager.PlayMusic(SoundManager.MusicTrack.lose);
+        Program.Run(1);
+        Assert.Equal(1, SoundManager.Instance.music.volume);
     }
 
     [Fact]
