@@ -8,7 +8,7 @@ public class FlickerScale : MonoBehaviour
 
 	private void Start()
 	{
-		originalScale = base.transform.localScale;
+		originalScale = transform.localScale;
 		StartCoroutine(Flicker());
 	}
 
@@ -18,7 +18,7 @@ public class FlickerScale : MonoBehaviour
 		{
 			// Scale jitters within plus or minus 5% of the start scale, so a scale of 2 ranges
 			// from 1.9 to 2.1.
-			base.transform.localScale = originalScale * Random.Range(0.95f, 1.05f);
+			transform.localScale = originalScale * Random.Range(0.95f, 1.05f);
 			yield return new WaitForSeconds(0.1f);
 		}
 	}

@@ -115,11 +115,11 @@ public class GameLocalization
 	public static void on_data_loaded()
 	{
 		// Count marks a save with no language chosen yet, which falls back to the default.
-		eLanguage eLanguage = (eLanguage)Save.Instance.Data.m_Language;
-		if (eLanguage == eLanguage.Count)
+		eLanguage language = (eLanguage)Save.Instance.Data.m_Language;
+		if (language == eLanguage.Count)
 		{
-			eLanguage = get_default_language();
+			language = get_default_language();
 		}
-		set_language(eLanguage);
+		set_language(language);
 	}
 }

@@ -17,7 +17,7 @@ public class LightSwitch : Solid
 		base.Start();
 		if (Light != null)
 		{
-			if (Light.gameObject.activeInHierarchy)
+			if (Light.activeInHierarchy)
 			{
 				rend.sprite = OnSprite;
 			}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class LineOfSight : MonoBehaviour
@@ -13,15 +12,15 @@ public class LineOfSight : MonoBehaviour
 
     void Start()
     {
-        this.mesh = new Mesh();
-        this.mesh.MarkDynamic();
-        base.transform.localPosition = new Vector3(0f, 0f, -0.1f);
+        mesh = new Mesh();
+        mesh.MarkDynamic();
+        transform.localPosition = new Vector3(0f, 0f, -0.1f);
     }
 
     void Update()
     {
-        MeshFilter meshFilter = base.GetComponent<MeshFilter>();
-        meshFilter.mesh = this.GenerateSightMesh(this.iterations, this.mesh);
+        MeshFilter meshFilter = GetComponent<MeshFilter>();
+        meshFilter.mesh = GenerateSightMesh(iterations, mesh);
     }
 
     /// <summary>
@@ -33,26 +32,26 @@ public class LineOfSight : MonoBehaviour
         List<Vector3> vertices = new List<Vector3>();
         vertices.Add(Vector3.zero);
         List<int> triangles = new List<int>();
-        Vector3 origin = this.owner.transform.position;
-        float step = this.apertureAngle / (float)iterations;
+        Vector3 origin = owner.transform.position;
+        float step = apertureAngle / iterations;
         bool playerSpotted = false;
         for (int i = 0; i <= iterations; i++)
         {
             bool seesPlayer = false;
-            float angle = -this.apertureAngle * 0.5f + (float)i * step;
-            Vector3 direction = Quaternion.Euler(0f, 0f, angle) * this.owner.getFacingAsVector();
-            RaycastHit2D[] hits = Physics2D.RaycastAll(origin, direction, this.maxSightDistance);
-            float closestDistance = this.maxSightDistance;
+            float angle = -apertureAngle * 0.5f + i * step;
+            Vector3 direction = Quaternion.Euler(0f, 0f, angle) * owner.getFacingAsVector();
+            RaycastHit2D[] hits = Physics2D.RaycastAll(origin, direction, maxSightDistance);
+            float closestDistance = maxSightDistance;
             bool hitSomething = false;
             foreach (RaycastHit2D hit in hits)
             {
                 // The guard's own collider and StepOn objects are ignored; the first other hit
                 // ends the ray.
-                if (this.owner.transform != hit.transform)
+                if (owner.transform != hit.transform)
                 {
                     StepOn stepOn = hit.transform.GetComponent<StepOn>();
-                    float hitDistance = this.maxSightDistance;
-                    if (!(stepOn != null))
+                    float hitDistance = maxSightDistance;
+                    if (stepOn == null)
                     {
                         if (hit.distance < closestDistance)
                         {
@@ -80,12 +79,12 @@ public class LineOfSight : MonoBehaviour
             }
             if (seesPlayer)
             {
-                this.owner.Disturb();
+                owner.Disturb();
                 playerSpotted = true;
             }
             if (!hitSomething)
             {
-                vertices.Add(direction * this.maxSightDistance);
+                vertices.Add(direction * maxSightDistance);
             }
             // Vertex 0 is the origin and ray i is vertex i + 1, so each triangle joins two
             // neighbouring rays.

@@ -10,7 +10,7 @@ public class LocalizedText : MonoBehaviour
 
 	private void Start()
 	{
-		m_Text = base.GetComponent<TextMeshProUGUI>();
+		m_Text = GetComponent<TextMeshProUGUI>();
 		if (m_Text == null)
 		{
 			Object.Destroy(this);

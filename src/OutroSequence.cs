@@ -78,9 +78,9 @@ public class OutroSequence : Cutscene
 		player.Move(new Vector2(0, -1));
 		yield return new WaitForSeconds(0.8f);
 		while (player.isMoving()) yield return null;
-		player.Move(new Vector2(-1, -0));
+		player.Move(new Vector2(-1, 0));
 		while (player.isMoving()) yield return null;
-		player.Move(new Vector2(-1, -0));
+		player.Move(new Vector2(-1, 0));
 		yield return new WaitForSeconds(0.8f);
 		SoundManager.PlaySound(SoundManager.SoundType.alert);
 		surpriseKids();
@@ -152,7 +152,7 @@ public class OutroSequence : Cutscene
 
 	IEnumerator MoveObject(Transform t, Vector3 target, float speed = 200)
     {
-		Vector3 pos = t.transform.position;
+		Vector3 pos = t.position;
 		// MoveTowards lands exactly on the target, so this equality check ends the loop.
 		while(t.position != target)
         {

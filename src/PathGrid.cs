@@ -67,7 +67,6 @@ public class PathGrid : MonoBehaviour
 
     public void GenerateVisibleGrid(Tilemap collisionMap)
     {
-        _ = collisionMap.origin * 16 + Vector3.one * 8f;
         Vector3 worldPos = Camera.main.ViewportToWorldPoint(new Vector3(0f, 0f, Camera.main.nearClipPlane));
         // Samples from the cell under the camera's bottom-left corner, one 16-unit cell per index.
         for (int i = 0; i < VisibleMap.GetLength(0); i++)
@@ -79,10 +78,7 @@ public class PathGrid : MonoBehaviour
                 Vector3 cellCenterWorld = collisionMap.GetCellCenterWorld(position);
                 cellCenterWorld.x += 16 * i;
                 cellCenterWorld.y += 16 * j;
-                if (tileNode != null)
-                {
-                    tileNode.position = cellCenterWorld;
-                }
+                tileNode.position = cellCenterWorld;
                 TileBase tile = collisionMap.GetTile(position + new Vector3Int(i, j, 0));
                 if (tile != null)
                 {
@@ -113,25 +109,14 @@ public class PathGrid : MonoBehaviour
     public TileNode GetClosestNodeToPoint(Vector3 position)
     {
         position.z = 0f;
-        TileNode[,] collisionMap = CollisionMap;
-        int upperBoundX = collisionMap.GetUpperBound(0);
-        int upperBoundY = collisionMap.GetUpperBound(1);
-        int x = collisionMap.GetLowerBound(0);
-        while (x <= upperBoundX)
+        foreach (TileNode tileNode in CollisionMap)
         {
-            int y = collisionMap.GetLowerBound(1);
-            while (y <= upperBoundY)
+            // First node whose centre lies within 8 units, half a cell, wins; points off the
+            // grid return null.
+            if (Vector3.Distance(position, tileNode.position) < 8f)
             {
-                TileNode tileNode = collisionMap[x, y];
-                // First node whose centre lies within 8 units, half a cell, wins; points off the
-                // grid return null.
-                if (Vector3.Distance(position, tileNode.position) < 8f)
-                {
-                    return tileNode;
-                }
-                y++;
+                return tileNode;
             }
-            x++;
         }
         return null;
     }

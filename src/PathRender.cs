@@ -143,7 +143,7 @@ public class PathRender : MonoBehaviour
                 }
             }
         }
-        Destroy(this.gameObject);
+        Destroy(gameObject);
 
 
 

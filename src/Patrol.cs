@@ -57,7 +57,7 @@ public class Patrol : Entity
             disturbed = Mathf.Clamp01(disturbed - Time.deltaTime);
 
             if (meter != null)
-                meter.setMeter((float)disturbed/(float)disturbThreshold);
+                meter.setMeter(disturbed / disturbThreshold);
 
             // Once the meter has drained to zero the question mark goes and the guard resumes.
             if (curious && disturbed == 0)
