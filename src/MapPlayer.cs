@@ -67,9 +67,9 @@ public class MapPlayer : Entity
             if (!moving)
             {
                 MapNode next = null;
-                // Buttons 0-3 map to Exits[0]-Exits[3], and the first held button in that order
-                // wins. Exits needs at least four slots, which may be null.
-                if (input.GetButton(0))
+                // Up, Right, Down and Left map to Exits[0]-Exits[3], and the first held button in
+                // that order wins. Exits needs at least four slots, which may be null.
+                if (input.GetButton((int)Player.buttons.Up))
                 {
                     // next is the far end of the path, whichever end the player stands on.
                     if (CurrentNode.Exits[0] != null)
@@ -94,7 +94,7 @@ public class MapPlayer : Entity
                         }
                     }
                 }
-                else if (input.GetButton(1))
+                else if (input.GetButton((int)Player.buttons.Right))
                 {
                     if (CurrentNode.Exits[1] != null)
                     {
@@ -113,7 +113,7 @@ public class MapPlayer : Entity
                         }
                     }
                 }
-                else if (input.GetButton(2))
+                else if (input.GetButton((int)Player.buttons.Down))
                 {
                     if (CurrentNode.Exits[2] != null)
                     {
@@ -132,7 +132,7 @@ public class MapPlayer : Entity
                         }
                     }
                 }
-                else if (input.GetButton(3))
+                else if (input.GetButton((int)Player.buttons.Left))
                 {
                     if (CurrentNode.Exits[3] != null)
                     {
@@ -155,7 +155,7 @@ public class MapPlayer : Entity
                 // The location is saved before the load so the map reopens on this house. The
                 // Stage value serves as both the save location and the scene index. A node that is
                 // both a house and a teleport runs both actions.
-                if (input.GetButtonDown(5))
+                if (input.GetButtonDown((int)Player.buttons.Confirm))
                 {
                     if (CurrentNode.GetComponent<MapHouse>() != null)
                     {
@@ -169,7 +169,7 @@ public class MapPlayer : Entity
                 }
             }
             // Pause is outside the moving check, so it works mid-walk.
-            if (input.GetButtonDown(4))
+            if (input.GetButtonDown((int)Player.buttons.Pause))
             {
                 UIController.Pause();
                 if (Save.Instance.Data.m_Minimap)

@@ -16,7 +16,7 @@ public class OutroSequence : Cutscene
 		public TextMeshProUGUI credits;
     /// <summary>
     /// The music pauses at the explosion and resumes before the thank-you fade. Achievements are
-    /// granted only after the whole scene, just before scene 0 loads.
+    /// granted only after the whole scene, just before the Startup scene loads.
     /// </summary>
     public override IEnumerator Scene()
     {
@@ -111,7 +111,7 @@ public class OutroSequence : Cutscene
 		if (Save.Instance.Data.m_Caught == 0)
 			AchievementManager.Instance.UnlockAchievement(AchievementManager.eAchievement.SecretSanta);
 
-		SceneController.LoadScene(0);
+		SceneController.LoadScene((int)SceneController.scenes.Startup);
     }
 
 	IEnumerator ScrollCredits()

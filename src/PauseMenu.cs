@@ -91,7 +91,7 @@ public class PauseMenu : Menu
         Rewired.Player p = InputManager.Controller;
         if (p == null)
             return;
-        if (p.GetButtonDown(0))
+        if (p.GetButtonDown((int)Player.buttons.Up))
         {
             SoundManager.PlaySound(SoundManager.SoundType.menu_cursor, false, 1);
             // Moving up: skip a disabled entry, then wrap from below 0 to the last option.
@@ -104,7 +104,7 @@ public class PauseMenu : Menu
                 selected = Options.Count - 1;
             SetOption(selected);
         }
-        else if (p.GetButtonDown(2))
+        else if (p.GetButtonDown((int)Player.buttons.Down))
         {
             SoundManager.PlaySound(SoundManager.SoundType.menu_cursor, false, 1);
             // Moving down: skip a disabled entry, then wrap past the end back to 0.
@@ -117,7 +117,7 @@ public class PauseMenu : Menu
                 selected = 0;
             SetOption(selected);
         }
-        if (p.GetButtonDown(5))
+        if (p.GetButtonDown((int)Player.buttons.Confirm))
         {
             Debug.Log(GameLocalization.GetLanguage().ToString());
 
@@ -203,7 +203,7 @@ public class PauseMenu : Menu
                 {
                     GameLocalization.SetLanguage(GameLocalization.eLanguage.English);
                 }
-                else if ((int)GameLocalization.GetLanguage() == 0)
+                else if (GameLocalization.GetLanguage() == GameLocalization.eLanguage.English)
                 {
                     GameLocalization.SetLanguage(GameLocalization.eLanguage.Japanese);
                 }
@@ -219,7 +219,7 @@ public class PauseMenu : Menu
             // The confirm sound plays even when the selected text matches no action.
             SoundManager.PlaySound(SoundManager.SoundType.menu_confirm, false, 1);
         }
-        if (p.GetButtonDown(6))
+        if (p.GetButtonDown((int)Player.buttons.Cancel))
         {
             // Back only acts while the game state is menu; Options returns to the pause menu
             // instead of resuming play.

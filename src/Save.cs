@@ -29,9 +29,9 @@ public abstract class Save
         [SerializeField] public List<Stage> m_StageInfo = new List<Stage>();
         [SerializeField] public int m_Location = (int)SceneController.scenes.santashouse;
         /// <summary>
-        /// Default language index 2; its meaning depends on the GameLocalization enum order.
+        /// Count means no language chosen yet; loading the save then applies the default.
         /// </summary>
-        [SerializeField] public int m_Language = 2;
+        [SerializeField] public int m_Language = (int)GameLocalization.eLanguage.Count;
         [SerializeField] public bool m_Effects = true;
         [SerializeField] public int m_Violence;
         [SerializeField] public int m_Caught;
