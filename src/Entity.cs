@@ -267,10 +267,10 @@ public class Entity : Solid
 
             if (col.transform == transform)
                 continue;
-            StepOn r = col.GetComponent<StepOn>();
-            if (r != null)
+            StepOn stepOn = col.GetComponent<StepOn>();
+            if (stepOn != null)
             {
-                if (checkForExit && r.GetComponent<Exit>() != null)
+                if (checkForExit && stepOn.GetComponent<Exit>() != null)
                 {
                     AchievementManager.Instance.UnlockAchievement(AchievementManager.eAchievement.Blocked);
                 }

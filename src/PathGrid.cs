@@ -25,15 +25,15 @@ public class PathGrid : MonoBehaviour
     public void GeneratePathGrid()
     {
         tileGrid = GetComponent<Grid>();
-        Transform f = tileGrid.transform.Find("COLLISION");
-        Tilemap tilemap = f.gameObject.GetComponent<Tilemap>();
+        Transform collisionLayer = tileGrid.transform.Find("COLLISION");
+        Tilemap tilemap = collisionLayer.gameObject.GetComponent<Tilemap>();
         // The array is allocated anew only when the tilemap's size has changed.
         if (CollisionMap == null || CollisionMap.GetLength(0) != tilemap.size.x || CollisionMap.GetLength(1) != tilemap.size.y)
         {
             CollisionMap = new TileNode[tilemap.size.x, tilemap.size.y];
         }
-        // Cells are 16 units, so b offsets to cell centres, e.g. origin (-2,0) gives (-24,8).
-        Vector3 b = tilemap.origin * 16 + Vector3.one * 8f;
+        // Cells are 16 units, so this offsets to cell centres, e.g. origin (-2,0) gives (-24,8).
+        Vector3 cellCenterOffset = tilemap.origin * 16 + Vector3.one * 8f;
         Vector3Int origin = tilemap.origin;
         for (int i = 0; i < tilemap.size.x; i++)
         {
@@ -41,7 +41,7 @@ public class PathGrid : MonoBehaviour
             {
                 TileNode tileNode = new TileNode();
                 TileBase tile = tilemap.GetTile(new Vector3Int(i + origin.x, j + origin.y, 0));
-                tileNode.position = tileGrid.CellToWorld(new Vector3Int(i, j, 0)) + b;
+                tileNode.position = tileGrid.CellToWorld(new Vector3Int(i, j, 0)) + cellCenterOffset;
                 // Empty cells still become collision when a non-player or concealed-player
                 // collider overlaps the centre.
                 if (tile != null)
@@ -136,10 +136,10 @@ public class PathGrid : MonoBehaviour
         Collider2D collider2D = Physics2D.OverlapPoint(position);
         if (collider2D != null)
         {
-            Player component = collider2D.GetComponent<Player>();
+            Player player = collider2D.GetComponent<Player>();
             // A visible player does not block, so guard paths can pass through the player; a
             // concealed one blocks.
-            if (component != null && !component.isConcealed())
+            if (player != null && !player.isConcealed())
             {
                 return false;
             }
@@ -252,16 +252,16 @@ public class PathGrid : MonoBehaviour
     {
         List<TileNode> openList = new List<TileNode>();
         List<TileNode> closedList = new List<TileNode>();
-        TileNode tileNode = GetClosestNodeToPoint(start);
-        TileNode closestNodeToPoint = GetClosestNodeToPoint(end);
-        if (tileNode == null || closestNodeToPoint == null)
+        TileNode currentNode = GetClosestNodeToPoint(start);
+        TileNode endNode = GetClosestNodeToPoint(end);
+        if (currentNode == null || endNode == null)
         {
             return null;
         }
-        closedList.Add(tileNode);
+        closedList.Add(currentNode);
         for (int i = 0; i < 200; i++)
         {
-            openList.AddRange(GetNeighbors(tileNode, closestNodeToPoint, closedList));
+            openList.AddRange(GetNeighbors(currentNode, endNode, closedList));
             // Nodes costing 999 or more are never picked, which bounds reachable path length.
             int lowestCost = 999;
             TileNode bestNode = null;
@@ -276,10 +276,10 @@ public class PathGrid : MonoBehaviour
             }
             if (bestNode != null)
             {
-                tileNode = bestNode;
+                currentNode = bestNode;
                 closedList.Add(bestNode);
                 openList.Remove(bestNode);
-                if (tileNode == closestNodeToPoint)
+                if (currentNode == endNode)
                 {
                     break;
                 }
@@ -288,9 +288,9 @@ public class PathGrid : MonoBehaviour
         // Walks the closed list backwards picking adjacent nodes whose G is one lower, rebuilding
         // the path end to start.
         openList.Clear();
-        openList.Add(tileNode);
-        int expectedG = tileNode.G;
-        int lastIndex = closedList.IndexOf(tileNode);
+        openList.Add(currentNode);
+        int expectedG = currentNode.G;
+        int lastIndex = closedList.IndexOf(currentNode);
         for (int index = lastIndex; index >= 0; index--)
         {
             if (closedList[index].G == expectedG - 1 && EstimateDistance(closedList[index], closedList[lastIndex]) == 1f)
